@@ -37,7 +37,7 @@ namespace QQMusicAnalytical
         {
             string strName = namess.Text;
             //配置本地请求对象
-            var client = new RestClient("https://y.musicparse.example/qqmusic/soso");
+            var client = new RestClient(Environment.GetEnvironmentVariable("SOSO_URL") ?? "https://y.musicparse.example/qqmusic/soso");
             var request = new RestRequest(Method.POST);
             request.AddHeader("postman-token", "d6fcd702-5974-359c-9968-789e132ebf58");
             request.AddHeader("cache-control", "no-cache");
@@ -137,7 +137,8 @@ namespace QQMusicAnalytical
 
         private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-
+            // 显示使用教程
+            MessageBox.Show("1. 输入歌名，点击 搜索\n2. 在列表中选中歌曲\n3. 点击 一键复制\n4. Ctrl+V 粘贴真实地址", "使用教程");
         }
 
         private void saveFileDialog1_FileOk(object sender, CancelEventArgs e)
