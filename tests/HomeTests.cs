@@ -15,21 +15,21 @@ public class HomeTests
         Environment.SetEnvironmentVariable("SOSO_URL", "http://127.0.0.1:18765/qqmusic/soso");
     }
 
-    // 点击前启动计时器，关掉弹出的 MessageBox 并返回其标题
-    static string ClickAndCloseMessageBox(Action click)
+    // 操作前启动计时器：读出随后打开的最后一个窗体（MessageBox 或主窗口），再关掉它
+    static T CloseLastFormAfter<T>(Action open, Func<Form, T> read)
     {
-        string caption = null;
+        T seen = default(T);
         var timer = new System.Windows.Forms.Timer { Interval = 300 };
         timer.Tick += (s, e) =>
         {
             timer.Stop();
-            Form box = Application.OpenForms[Application.OpenForms.Count - 1];
-            caption = box.Text;
-            box.Close();
+            Form last = Application.OpenForms[Application.OpenForms.Count - 1];
+            seen = read(last);
+            last.Close();
         };
         timer.Start();
-        click();
-        return caption;
+        open();
+        return seen;
     }
 
     static DataGridView Search(Home home, string text)
@@ -42,17 +42,8 @@ public class HomeTests
     [Fact]
     public void MainOpensHomeWithItsControls()
     {
-        string[] names = null;
-        var timer = new System.Windows.Forms.Timer { Interval = 300 };
-        timer.Tick += (s, e) =>
-        {
-            timer.Stop();
-            Form home = Application.OpenForms.OfType<Home>().Single();
-            names = home.Controls.Cast<Control>().Select(c => c.Name).ToArray();
-            home.Close();
-        };
-        timer.Start();
-        typeof(Home).Assembly.EntryPoint.Invoke(null, null);
+        string[] names = CloseLastFormAfter(() => typeof(Home).Assembly.EntryPoint.Invoke(null, null),
+            form => (form as Home)?.Controls.Cast<Control>().Select(c => c.Name).ToArray());
         Assert.Equal(new[] { "linkLabel1", "label3", "down", "dataGridView1", "namess", "button1" }, names);
     }
 
@@ -91,7 +82,7 @@ public class HomeTests
             grid.ClearSelection();
             grid.Rows[0].Selected = true;
             grid.Rows[2].Selected = true;
-            string caption = ClickAndCloseMessageBox(() => ((Button)home.Controls["down"]).PerformClick());
+            string caption = CloseLastFormAfter(() => ((Button)home.Controls["down"]).PerformClick(), box => box.Text);
             Assert.Equal("复制成功", caption);
             Assert.Equal("http://dl.musicparse.example/mp3/1001.mp3\nhttp://dl.musicparse.example/mp3/1003.mp3\n", Clipboard.GetText());
         }
@@ -103,9 +94,9 @@ public class HomeTests
         using (var home = new Home())
         {
             home.Show();
-            var link = home.Controls["linkLabel1"];
+            var link = (LinkLabel)home.Controls["linkLabel1"];
             var click = typeof(LinkLabel).GetMethod("OnLinkClicked", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            string caption = ClickAndCloseMessageBox(() => click.Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(((LinkLabel)link).Links[0]) }));
+            string caption = CloseLastFormAfter(() => click.Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) }), box => box.Text);
             Assert.Equal("使用教程", caption);
         }
     }
