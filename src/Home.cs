@@ -94,18 +94,16 @@ namespace QQMusicAnalytical
                             return dt;
 
                         DataRow dr;
-                        if (dt.Columns.Count == 0)
-                        {
-                            foreach (string key in drc.Keys)
+                        foreach (string key in drc.Keys)
 
-                            {
-                                dt.Columns.Add(key, drc[key].GetType()); 
-                            } 
+                        {
+                            if (!dt.Columns.Contains(key))
+                                dt.Columns.Add(key, drc[key] == null ? typeof(object) : drc[key].GetType()); 
                         } 
                         dr = dt.NewRow(); 
                         foreach (string key in drc.Keys)
                         {
-                            dr[key] = drc[key];
+                            dr[key] = drc[key] ?? DBNull.Value;
                         } 
                         dt.Rows.Add(dr); //循环添加行到DataTable中 
                     } 

@@ -50,8 +50,10 @@ public class HomeTests
     [Fact]
     public void ToDataTableTwoReadsJsonArrayAndEmptiesOnBadText()
     {
-        var dt = Home.ToDataTableTwo("[{\"name\":\"伟大的渺小\",\"singer\":\"林小河\"},{\"name\":\"夜行\",\"singer\":\"林小河\"}]");
+        var dt = Home.ToDataTableTwo("[{\"name\":\"伟大的渺小\",\"singer\":\"林小河\",\"album\":null},{\"name\":\"夜行\",\"singer\":\"林小河\",\"album\":\"远行\"}]");
         Assert.Equal(2, dt.Rows.Count);
+        Assert.Equal(DBNull.Value, dt.Rows[0]["album"]);
+        Assert.Equal("远行", dt.Rows[1]["album"]);
         Assert.Equal("伟大的渺小", dt.Rows[0]["name"]);
         Assert.Equal("夜行", dt.Rows[1]["name"]);
         Assert.Equal("林小河", dt.Rows[1]["singer"]);
