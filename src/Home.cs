@@ -45,8 +45,8 @@ namespace QQMusicAnalytical
             request.AddHeader("content-type", "multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW");
             request.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"name\"\r\n\r\n" + strName + "\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--", ParameterType.RequestBody);
             // 获取json数据
-            IRestResponse Json = client.Execute(request);
-            string strJson = Json.Content;
+            IRestResponse response = client.Execute(request);
+            string strJson = response.Content;
             
             // 转为数据
             DataTable dt = ToDataTableTwo(strJson);
@@ -79,13 +79,13 @@ namespace QQMusicAnalytical
 
                 jsonSerializer.MaxJsonLength = Int32.MaxValue; //取得最大数值 
 
-                ArrayList dic = jsonSerializer.Deserialize<ArrayList>(json);
+                ArrayList list = jsonSerializer.Deserialize<ArrayList>(json);
 
-                if (dic.Count > 0)
+                if (list.Count > 0)
 
                 {
 
-                    foreach (Dictionary<string, object> drc in dic)
+                    foreach (Dictionary<string, object> drc in list)
 
                     {
 
