@@ -89,7 +89,7 @@ namespace QQMusicAnalytical
 
                     {
 
-                        if (drc.Keys.Count<string>() == 0)
+                        if (drc.Keys.Count == 0)
 
                             return dt;
 
